@@ -1,0 +1,20 @@
+using System.Runtime.InteropServices;
+
+namespace SelvaLio.Engine {
+
+    internal static class ListUrlsData
+    {
+        /// <summary>
+        /// On success pUrl points to nItems unmanaged StructListURL records for the chosen list.
+        /// </summary>
+        [DllImport("libNPEnginelib.so", EntryPoint = "GetListURLs", CallingConvention = CallingConvention.Cdecl)]
+        public static extern bool GetListURLs(string guidPolicy, ref int nItems, out nint pUrl, EnumURL enumUrl);
+
+        /// <summary>
+        /// nItems must match the array length; the enumUrl value selects which list of the policy
+        /// is replaced.
+        /// </summary>
+        [DllImport("libNPEnginelib.so", EntryPoint = "PutListURLs", CallingConvention = CallingConvention.Cdecl)]
+        public static extern bool PutListURLs(string guidPolicy, int nItems, [In] StructListURL[] url, EnumURL enumUrl);
+    }
+}
