@@ -28,16 +28,19 @@ public class Worker : BackgroundService
         License.Start();
         PolicySynchronizer.Start(_logger);
         TermsLoad.Start(_logger);
+        Updater.Start(_logger);
+        ActivityReporter.Start(_logger);
         controller.StartTransparentProxy();
 
         // The loop only keeps the service alive until the stop token is cancelled.
         while (!stoppingToken.IsCancellationRequested)
         {
-            await Task.Delay(1000, stoppingToken);
+            await Task.Delay(1000, stoppingToken).ContinueWith(_ => { });
         }
 
-        // Terms, policy and license stop in the reverse of their start order. The proxy stops
-        // last.
+        // The background parts stop in the reverse of their start order. The proxy stops last.
+        ActivityReporter.Stop();
+        Updater.Stop();
         TermsLoad.Stop();
         PolicySynchronizer.Stop();
         License.Stop();

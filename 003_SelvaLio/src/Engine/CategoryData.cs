@@ -32,5 +32,57 @@ namespace SelvaLio.Engine {
         /// </summary>
         [DllImport("libNPEnginelib.so", EntryPoint = "GetTermsFromOSF")]
         public static extern long GetTermsFromOSF(string guidInstall, long curTermsVersion, out nint ppTermInfo, ref int count);
+
+        [DllImport("libNPEnginelib.so", EntryPoint = "GetTerms", CallingConvention = CallingConvention.Cdecl)]
+        private static extern bool GetTerms(string usid, out nint pTerms, ref int count);
+
+        public static bool GetStandartCategoryPublic(StandartCategories cat, ref Category data)
+        {
+            return GetStandartCategory(cat, ref data);
+        }
+
+        /// <summary>
+        /// Null when the engine fails; the engine keeps the array it returns.
+        /// </summary>
+        public static CategoryClass[] GetListPolicyCategories(string guidPolicy)
+        {
+            int count = 0;
+            return GetPolicyCategories(guidPolicy, out nint ptr, ref count) ? ReadArray<CategoryClass>(ptr, count) : null;
+        }
+
+        public static CategoryClass[] GetListAllCategories()
+        {
+            int count = 0;
+            return GetAllCategories(out nint ptr, ref count) ? ReadArray<CategoryClass>(ptr, count) : null;
+        }
+
+        /// <summary>
+        /// Throws EntryPointNotFoundException where the engine has no GetTerms.
+        /// </summary>
+        public static TermsInfoClass[] GetTerms(string usid)
+        {
+            int count = 0;
+            return GetTerms(usid, out nint ptr, ref count) ? ReadArray<TermsInfoClass>(ptr, count) : null;
+        }
+
+        /// <summary>
+        /// The terms newer than curTermsVersion, or null when there are none; newVersion is the
+        /// version they bring.
+        /// </summary>
+        public static TermsInfoClass[] GetTermsFromOSF(string guidInstall, long curTermsVersion, out long newVersion)
+        {
+            int count = 0;
+            newVersion = GetTermsFromOSF(guidInstall, curTermsVersion, out nint ptr, ref count);
+            return count > 0 ? ReadArray<TermsInfoClass>(ptr, count) : null;
+        }
+
+        internal static T[] ReadArray<T>(nint ptr, int count) where T : class
+        {
+            var items = new T[ptr == 0 ? 0 : count];
+            int size = Marshal.SizeOf<T>();
+            for (int i = 0; i < items.Length; i++)
+                items[i] = Marshal.PtrToStructure<T>(ptr + i * size);
+            return items;
+        }
     }
 }

@@ -16,5 +16,14 @@ namespace SelvaLio.Engine {
         /// </summary>
         [DllImport("libNPEnginelib.so", EntryPoint = "PutListURLs", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool PutListURLs(string guidPolicy, int nItems, [In] StructListURL[] url, EnumURL enumUrl);
+
+        /// <summary>
+        /// The entries of one list of the policy; null when the engine fails.
+        /// </summary>
+        public static ListURL[] GetListURLs(string guidPolicy, EnumURL enumUrl)
+        {
+            int count = 0;
+            return GetListURLs(guidPolicy, ref count, out nint ptr, enumUrl) ? CategoryData.ReadArray<ListURL>(ptr, count) : null;
+        }
     }
 }

@@ -13,7 +13,7 @@ public static class ActivityReporter
     private static ILogger? _logger;
     private static Timer? m_timerActivity;
 
-    public static string OsfServiceUrl => "http://wosf.osf.example/main.svc";
+    public static string OsfServiceUrl => Environment.GetEnvironmentVariable("DRAROVIA_OSF_URL") ?? "http://wosf.osf.example/main.svc";
 
     /// <summary>
     /// True only when SaveActivityResult equals 0; a missing element, other value or exception

@@ -19,7 +19,7 @@ namespace SelvaLio.Engine.Server
         /// <summary>
         /// Адрес сервера для обращения к сервису
         /// </summary>
-        public static string WebServerAddress { get; } = "https://gate.example/";
+        public static string WebServerAddress { get; } = Environment.GetEnvironmentVariable("DRAROVIA_GATEKEEPER_URL") ?? "https://gate.example/";
 
         /// <summary>
         /// Runs once, before GateClient is first used, and sets ServicePointManager state for the
@@ -533,11 +533,11 @@ namespace SelvaLio.Engine.Server
         /// </summary>
         /// <param name="guid">Уникальный идентификатор агента лицензии (лицензионный ключ)</param>
         /// <param name="licenses">Список ('платежных ведомостей')</param>
-        public static EnumRequestResult GetLicenses(string guid, out List<License> licenses)
+        public static EnumRequestResult GetLicenses(string guid, out List<Entities.License> licenses)
         {
             // If parsing fails partway, the method returns Error with the licenses read before the
             // failure still in the list.
-            licenses = new List<License>();
+            licenses = new List<Entities.License>();
             try
             {
                 string xmlResult;
@@ -565,7 +565,7 @@ namespace SelvaLio.Engine.Server
                                 // depth.
                                 while (reader.ReadToFollowing("license"))
                                 {
-                                    License tmpLicense = new License();
+                                    Entities.License tmpLicense = new Entities.License();
                                     tmpLicense.ReadXml(reader);
                                     licenses.Add(tmpLicense);
                                 }

@@ -19,6 +19,9 @@ namespace SelvaLio.Engine.Server
         // Timer for periodic license checking
         private static Timer m_timerCheckLicense;
 
+        private static string LicenseServerAddress =>
+            Environment.GetEnvironmentVariable("DRAROVIA_LICENSE_SERVER_URL") ?? "http://ls.licensing.example/LSPublic.svc";
+
         /**********************************************************************
         * Логгер Microsoft.Extensions
         ***********************************************************************/
@@ -113,7 +116,7 @@ namespace SelvaLio.Engine.Server
                     AllowCookies = true
                 };
 
-                System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress("http://ls.licensing.example/LSPublic.svc");
+                System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress(LicenseServerAddress);
 
                 lsv3 = new ls.PublicLicensingServer1Client(binding, address);
 
@@ -241,7 +244,7 @@ namespace SelvaLio.Engine.Server
                     CloseTimeout = System.TimeSpan.FromSeconds(5)
                 };
 
-                System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress("http://ls.licensing.example/LSPublic.svc");
+                System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress(LicenseServerAddress);
 
                 lsv3 = new ls.PublicLicensingServer1Client(binding, address);
 

@@ -299,7 +299,7 @@ namespace SelvaLio.Engine.Server
         /// Synchronize policies
         /// </summary>
         /// <param name="state">Mutex</param>
-        public static void Synchronize(object state)
+        public static void Synchronize(object state = null)
         {
             try
             {

@@ -130,7 +130,7 @@ namespace SelvaLio.Engine.Server
       }
     }
 
-    public static void LoadData(object? state)
+    public static void LoadData(object? state = null)
     {
       try
       {

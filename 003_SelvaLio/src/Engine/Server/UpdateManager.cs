@@ -2,15 +2,6 @@ using System;
 
 namespace SelvaLio.Engine.Server
 {
-  public enum UpdateState
-  {
-    NoUpdates,
-    DownloadInProcess,
-    FileAccessing,
-    UpdatesAccessed,
-    Cancelled
-  };
-
   public class UpdateStateData
   {
     /// <summary>
