@@ -8,7 +8,7 @@ using System.Security;
 using System.Text.Json;
 using System.Xml.Linq;
 
-var builder = WebApplication.CreateBuilder(args);
+var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
 builder.WebHost.UseUrls(builder.Configuration["urls"] ?? "http://127.0.0.1:5300");
 var app = builder.Build();
 

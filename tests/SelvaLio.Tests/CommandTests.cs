@@ -44,6 +44,7 @@ public class CommandTests
         var result = ServiceFixture.Run("-unlinklicense");
 
         Assert.Equal(0, result.ExitCode);
+        Assert.Contains($"UnlinkLicense: Guid = {ServiceFixture.InstallationGuid}, Code = 1", result.Output);
         Assert.Contains("отвязка лицензии не выполнена", result.Output);
     }
 

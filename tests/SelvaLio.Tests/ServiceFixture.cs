@@ -26,6 +26,7 @@ public sealed class ServiceFixture : IDisposable
     public static readonly string Bin = AppContext.BaseDirectory;
     public static readonly string EngineData = Path.Combine(Bin, "NPEngine.dat");
     public static readonly Guid InstallationGuid = Guid.NewGuid();
+    public static string ServersDir { get; private set; }
     private readonly Process servers;
     private readonly IHost host;
     private readonly GrpcChannel channel;
@@ -39,7 +40,12 @@ public sealed class ServiceFixture : IDisposable
         Environment.SetEnvironmentVariable("DRAROVIA_OSF_URL", $"http://127.0.0.1:{port}/main.svc");
         string configuration = Path.GetFileName(Path.GetDirectoryName(Bin.TrimEnd('/')));
         string serversDll = Path.GetFullPath(Path.Combine(Bin, "../../../../../stubs/Servers/bin", configuration, "net10.0/Servers.dll"));
-        servers = Process.Start(new ProcessStartInfo("dotnet", $"\"{serversDll}\" --urls http://127.0.0.1:{port}") { RedirectStandardOutput = true });
+        ServersDir = Path.GetDirectoryName(serversDll);
+        servers = Process.Start(new ProcessStartInfo("dotnet", $"\"{serversDll}\" --urls http://127.0.0.1:{port}")
+        {
+            RedirectStandardOutput = true,
+            WorkingDirectory = ServersDir
+        });
         WaitForPort(port);
 
         File.Delete(Path.Combine(Bin, "nppdb.db"));
