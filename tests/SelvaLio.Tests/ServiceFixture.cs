@@ -49,6 +49,8 @@ public sealed class ServiceFixture : IDisposable
         WaitForPort(port);
 
         File.Delete(Path.Combine(Bin, "nppdb.db"));
+        if (Directory.Exists(Path.Combine(Bin, "Updates")))
+            Directory.Delete(Path.Combine(Bin, "Updates"), true);
         Assert.Equal(0, Run("-initdb").ExitCode);
         File.AppendAllText(EngineData, "installation\t" + InstallationGuid + "\n");
 
