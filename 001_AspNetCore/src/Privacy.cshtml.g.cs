@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCore.Views_Account_Privacy), @"mvc.1.0.view", @"/Views/Account/Privacy.cshtml")]
 
 namespace AspNetCore
 {
@@ -12,7 +13,7 @@ namespace AspNetCore
     using global::Microsoft.AspNetCore.Mvc.ViewFeatures;
     #nullable restore
     #line (1,5)-(1,13) 1 "/Volumes/Data/projects-dotnet/DraroVia.Server/Views/_ViewImports.cshtml"
-using npwebui;
+using MelbeTix;
 
 #line default
 #line hidden
@@ -61,14 +62,14 @@ using Microsoft.AspNetCore.Mvc.Localization;
     #nullable disable
     #nullable restore
     #line (9,1)-(9,26) 9 "/Volumes/Data/projects-dotnet/DraroVia.Server/Views/_ViewImports.cshtml"
-using npwebui.Models;
+using MelbeTix.Models;
 
 #line default
 #line hidden
     #nullable disable
     #nullable restore
     #line (10,1)-(10,24) 10 "/Volumes/Data/projects-dotnet/DraroVia.Server/Views/_ViewImports.cshtml"
-using npwebui.Views;
+using MelbeTix.Views;
 
 #line default
 #line hidden

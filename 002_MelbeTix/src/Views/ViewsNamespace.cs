@@ -1,0 +1,4 @@
+// The compiled Privacy view imports this namespace, as the views of this program did.
+namespace MelbeTix.Views
+{
+}
