@@ -1,6 +1,6 @@
 using System.Diagnostics;
+using BackEnd.Tests;
 using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using MelbeTix.Controllers;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -30,10 +30,10 @@ public sealed class WebUiFixture : IDisposable
 
     public WebUiFixture()
     {
-        int port = FreePort();
+        int port = Ports.Free();
         string serversDir = Path.Combine(Root, "stubs/Servers/bin", Configuration, "net10.0");
         servers = Start(serversDir, "Servers.dll", "--urls", $"http://127.0.0.1:{port}");
-        WaitForPort(port);
+        Ports.WaitFor(port);
 
         CopyDirectory(Path.Combine(Root, "003_SelvaLio/src/bin", Configuration, "net10.0"), serviceDir);
         Start(serviceDir, "SelvaLio.dll", "-initdb").WaitForExit();
@@ -45,8 +45,8 @@ public sealed class WebUiFixture : IDisposable
             ["DRAROVIA_OSF_URL"] = $"http://127.0.0.1:{port}/main.svc"
         };
         service = Start(serviceDir, "SelvaLio.dll", settings);
-        WaitForPort(5200);
-        WaitForPort(8888);
+        Ports.WaitFor(5200);
+        Ports.WaitFor(8888);
 
         Client = NewClient();
         string email = Guid.NewGuid().ToString("N") + "@mail.test";
@@ -93,32 +93,6 @@ public sealed class WebUiFixture : IDisposable
         Directory.CreateDirectory(to);
         foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             File.Copy(file, file.Replace(from, to), true);
-    }
-
-    private static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    private static void WaitForPort(int port)
-    {
-        for (int i = 0; i < 300; i++)
-        {
-            try
-            {
-                using var client = new TcpClient("127.0.0.1", port);
-                return;
-            }
-            catch (SocketException)
-            {
-                Thread.Sleep(100);
-            }
-        }
-        throw new TimeoutException($"Nothing listens on port {port}.");
     }
 
     public void Dispose()

@@ -10,7 +10,7 @@ namespace SelvaLio.Tests;
 public sealed class Origin : IDisposable
 {
     private readonly HttpListener listener = new HttpListener();
-    public readonly int Port = ServiceFixture.FreePort();
+    public readonly int Port = BackEnd.Tests.Ports.Free();
     public int Hits;
 
     public Origin()

@@ -66,15 +66,16 @@ public class ProxyTests : IDisposable
     public void BlockedExtension_GetsTheBlockPage_ByPathAndByContentDisposition()
     {
         string guid = UseCopyOfTheDefaultPolicy();
+        FilterStatusManager.SetStatus(FilterData.StatusFilter.Active);
+        Assert.Equal("origin page", Body(origin.Get("127.0.0.1", "/files/setup.exe")));
         var save = new SaveBlockedExtensionsRequest { GuidProfile = guid };
         save.ExtensionIds.Add(ExtensionId("exe"));
         save.ExtensionIds.Add(ExtensionId("zip"));
         service.Call<SaveBlockedExtensionsRequest, Empty>("SavePolicyBlockedExtensions", save);
-        FilterStatusManager.SetStatus(FilterData.StatusFilter.Active);
 
         Assert.Equal(save.ExtensionIds, service.Call<ProfileDefault, BlockedExtensionsReply>("GetPolicyBlockedExtensions", new ProfileDefault()).ExtensionIds);
         Assert.Contains("cmd.filter-service.example/cmd/", Body(origin.Get("127.0.0.1", "/files/setup.exe")));
-        Assert.Equal(0, origin.Hits);
+        Assert.Equal(1, origin.Hits);
         Assert.Contains("cmd.filter-service.example/cmd/", Body(origin.Get("127.0.0.1", "/report")));
         Assert.Equal("origin page", Body(origin.Get("127.0.0.1", "/files/paper.pdf")));
     }
@@ -122,6 +123,19 @@ public class ProxyTests : IDisposable
         Assert.Empty(service.Call<JournalRequest, JournalReply>("GetJournal", request).Records);
     }
 
+    [Theory]
+    [InlineData("/files/Setup.EXE", null, "exe")]
+    [InlineData("/dir.d/readme", null, "")]
+    [InlineData("/report", "attachment; filename=\"report.zip\"", "zip")]
+    [InlineData("/report", "attachment; filename=data.7z", "7z")]
+    [InlineData("/report.pdf", "attachment; filename*=UTF-8''%D0%BE%D1%82%D1%87%D1%91%D1%82.rar; filename=\"x.txt\"", "rar")]
+    public void FileExtension_IsReadFromTheDispositionFileNameBeforeThePath(string path, string contentDisposition, string extension)
+    {
+        string name = FileBlockingFilter.GetDispositionFileName(contentDisposition) ?? path;
+
+        Assert.Equal(extension, FileBlockingFilter.GetExtension(name));
+    }
+
     private static string Body(HttpResponseMessage response) => response.Content.ReadAsStringAsync().Result;
 
     private void AddUrl(string url, EnumURL list) =>
@@ -150,7 +164,6 @@ public class ProxyTests : IDisposable
         service.Call<ProfileDefault, Empty>("CreateNewProfile", new ProfileDefault { GuidProfile = standardGuid });
         string guid = service.Call<Empty, ListProfiles>("GetProfiles", new Empty()).Profiles.Select(p => p.Data.GuidProfile).Except(before).Single();
         service.Call<ProfileDefault, Empty>("SetProfileDefault", new ProfileDefault { GuidProfile = guid });
-        FileBlockingFilter.InvalidateCache();
         return guid;
     }
 
@@ -169,7 +182,6 @@ public class ProxyTests : IDisposable
         {
             service.Call<ProfileDefault, Empty>("SetProfileDefault", new ProfileDefault { GuidProfile = standardGuid });
             service.Call<ProfileDefault, Empty>("RemovePolicy", new ProfileDefault { GuidProfile = guid });
-            FileBlockingFilter.InvalidateCache();
         }
         FilterStatusManager.SetStatus(FilterData.StatusFilter.Disable);
         origin.Dispose();

@@ -1,6 +1,6 @@
 using System.Diagnostics;
+using BackEnd.Tests;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Google.Protobuf;
 using Grpc.Core;
@@ -34,7 +34,7 @@ public sealed class ServiceFixture : IDisposable
     public ServiceFixture()
     {
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-        int port = FreePort();
+        int port = Ports.Free();
         Environment.SetEnvironmentVariable("DRAROVIA_GATEKEEPER_URL", $"http://127.0.0.1:{port}/");
         Environment.SetEnvironmentVariable("DRAROVIA_LICENSE_SERVER_URL", $"http://127.0.0.1:{port}/LSPublic.svc");
         Environment.SetEnvironmentVariable("DRAROVIA_OSF_URL", $"http://127.0.0.1:{port}/main.svc");
@@ -46,7 +46,7 @@ public sealed class ServiceFixture : IDisposable
             RedirectStandardOutput = true,
             WorkingDirectory = ServersDir
         });
-        WaitForPort(port);
+        Ports.WaitFor(port);
 
         File.Delete(Path.Combine(Bin, "nppdb.db"));
         if (Directory.Exists(Path.Combine(Bin, "Updates")))
@@ -83,32 +83,6 @@ public sealed class ServiceFixture : IDisposable
             Marshallers.Create(m => m.ToByteArray(), new MessageParser<TRequest>(() => new TRequest()).ParseFrom),
             Marshallers.Create(m => m.ToByteArray(), new MessageParser<TResponse>(() => new TResponse()).ParseFrom));
         return channel.CreateCallInvoker().BlockingUnaryCall(call, null, new CallOptions(), request);
-    }
-
-    public static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    private static void WaitForPort(int port)
-    {
-        for (int i = 0; i < 200; i++)
-        {
-            try
-            {
-                using var client = new TcpClient("127.0.0.1", port);
-                return;
-            }
-            catch (SocketException)
-            {
-                Thread.Sleep(100);
-            }
-        }
-        throw new TimeoutException("The stand-in servers did not start.");
     }
 
     public void Dispose()

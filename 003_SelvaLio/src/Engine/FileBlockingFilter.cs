@@ -8,6 +8,7 @@ namespace SelvaLio.Engine
     public static class FileBlockingFilter
     {
         private static readonly object cacheLock = new object();
+        private static string cachedPolicyGuid;
         private static HashSet<string> blockedExtensions;
 
         /// <summary>
@@ -29,15 +30,19 @@ namespace SelvaLio.Engine
             }
         }
 
+        /// <summary>
+        /// The names are read again when the cache was emptied or another policy became the default.
+        /// </summary>
         private static HashSet<string> GetBlockedExtensions()
         {
+            string guid = ProfileData.GetPolicyDefaultString();
             lock (cacheLock)
             {
-                if (blockedExtensions == null)
+                if (blockedExtensions == null || guid != cachedPolicyGuid)
                 {
-                    string guid = ProfileData.GetPolicyDefaultString();
                     string[] names = string.IsNullOrEmpty(guid) ? Array.Empty<string>() : ProfileData.GetPolicyBlockedExtensionNamesList(guid);
                     blockedExtensions = new HashSet<string>(names.Where(n => !string.IsNullOrEmpty(n)).Select(n => n.TrimStart('.')), StringComparer.OrdinalIgnoreCase);
+                    cachedPolicyGuid = guid;
                 }
                 return blockedExtensions;
             }
