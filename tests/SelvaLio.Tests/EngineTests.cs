@@ -43,6 +43,27 @@ public class EngineTests
     }
 
     [Fact]
+    public void ExportedPolicy_IsImportedBackWithItsSettingsListsAndCategories()
+    {
+        string guid = Guid.NewGuid().ToString();
+        ProfileData.CreatePolicyOnBase(guid, ProfileData.GetPolicyDefaultString());
+        ProfileData.SavePolicy(new PolicySaveData { guid = guid, m_Name = "Export & <import>", m_bSafeSearchRedirect = 1, m_DynamicFiltration = 1 });
+        ListUrlsData.PutListURLs(guid, 1, new[] { new StructListURL { m_url = "kept.test", m_stopTime = 3 } }, EnumURL.UrlInWhiteList);
+        CategoryData.SavePolicyCategories(guid, new[] { new CategorySaveData { m_Cuid = 107 } }, 1);
+        string exported = ProfileData.ExportPolicyToStringSafe(guid);
+        ProfileData.RemovePolicy(guid);
+
+        Assert.True(ProfileData.ImportPolicyFromString(exported));
+
+        Policy imported = ProfileData.GetPolicy(guid);
+        Assert.Equal(("Export & <import>", 1, 1, 0), (imported.name, imported.m_bSafeSearchRedirect, imported.m_DynamicFiltration, imported.is_standart));
+        Assert.Equal(("kept.test", 3L), (ListUrlsData.GetListURLs(guid, EnumURL.UrlInWhiteList).Single().m_url, ListUrlsData.GetListURLs(guid, EnumURL.UrlInWhiteList).Single().m_stopTime));
+        Assert.Equal(107, CategoryData.GetListPolicyCategories(guid).Single().m_Cuid);
+        Assert.Equal(exported, ProfileData.ExportPolicyToStringSafe(guid));
+        ProfileData.RemovePolicy(guid);
+    }
+
+    [Fact]
     public void ListStored_IsReadBackInItsOwnList()
     {
         string guid = ProfileData.GetPolicyDefaultString();

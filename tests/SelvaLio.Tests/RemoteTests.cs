@@ -37,6 +37,12 @@ public class RemoteTests
     }
 
     [Fact]
+    public void ActivityReport_IsAcceptedByTheOsfService()
+    {
+        Assert.True(ActivityReporter.SendActivity(ServiceFixture.InstallationGuid.ToString(), 1, 0x02000100, DateTime.Now.ToOADate()));
+    }
+
+    [Fact]
     public void GateClient_ReadsEachResultCode()
     {
         string email = Guid.NewGuid().ToString("N") + "@mail.test", nick = "n" + Guid.NewGuid().ToString("N");
