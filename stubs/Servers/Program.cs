@@ -4,7 +4,6 @@
 //   operation (GetSetupKey, GetLicenses, LinkLicense) is refused.
 // - The licence server (LSPublic.svc, SOAP): always refuses.
 // - OSF (main.svc, SOAP): SaveActivity succeeds; GetUpdates answers from updates.xml.
-using System.Security;
 using System.Text.Json;
 using System.Xml.Linq;
 
@@ -68,7 +67,7 @@ app.MapPost("/LSPublic.svc", (HttpRequest request) =>
     string action = request.Headers["SOAPAction"].ToString().Trim('"');
     string operation = action.Substring(action.LastIndexOf('/') + 1);
     return Soap($"<{operation}Response xmlns=\"urn:Ixsavan:PublicLicensingServer:v3\"><{operation}Result xmlns:a=\"urn:Ixsavan:DataTypes:RequestResult:v2\">" +
-        $"<a:Code>1</a:Code><a:Message>{SecurityElement.Escape("No licence is linked to this installation.")}</a:Message></{operation}Result></{operation}Response>");
+        $"<a:Code>1</a:Code><a:Message>No licence is linked to this installation.</a:Message></{operation}Result></{operation}Response>");
 });
 
 app.MapPost("/main.svc", (HttpRequest request) =>
