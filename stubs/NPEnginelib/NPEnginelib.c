@@ -9,6 +9,7 @@
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <fcntl.h>
+#include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -283,7 +284,6 @@ static BOOL end(BOOL result, BOOL changed)
 }
 
 /* The engine is not thread safe; this serializes the threads of one process. */
-#include <pthread.h>
 static pthread_mutex_t engine_mutex = PTHREAD_RECURSIVE_MUTEX_INITIALIZER_NP;
 #define BEGIN() pthread_mutex_lock(&engine_mutex); if (!begin()) return end_unlock(0, 0)
 #define END(result, changed) return end_unlock(result, changed)

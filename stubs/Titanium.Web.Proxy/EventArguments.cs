@@ -39,19 +39,13 @@ namespace Titanium.Web.Proxy.EventArguments
 
     public abstract class SessionEventArgsBase : ProxyEventArgsBase
     {
-        internal SessionEventArgsBase(ProxyEndPoint endPoint, IPEndPoint clientLocalEndPoint, IPEndPoint clientRemoteEndPoint, Request request)
+        internal SessionEventArgsBase(IPEndPoint clientLocalEndPoint, Request request)
         {
-            ProxyEndPoint = endPoint;
             ClientLocalEndPoint = clientLocalEndPoint;
-            ClientRemoteEndPoint = clientRemoteEndPoint;
             HttpClient = new HttpWebClient(request);
         }
 
-        public ProxyEndPoint ProxyEndPoint { get; }
-
         public IPEndPoint ClientLocalEndPoint { get; }
-
-        public IPEndPoint ClientRemoteEndPoint { get; }
 
         public HttpWebClient HttpClient { get; }
 
@@ -63,8 +57,8 @@ namespace Titanium.Web.Proxy.EventArguments
 
     public class SessionEventArgs : SessionEventArgsBase
     {
-        internal SessionEventArgs(ProxyEndPoint endPoint, IPEndPoint clientLocalEndPoint, IPEndPoint clientRemoteEndPoint, Request request)
-            : base(endPoint, clientLocalEndPoint, clientRemoteEndPoint, request)
+        internal SessionEventArgs(IPEndPoint clientLocalEndPoint, Request request)
+            : base(clientLocalEndPoint, request)
         {
         }
 
@@ -96,8 +90,8 @@ namespace Titanium.Web.Proxy.EventArguments
 
     public class TunnelConnectSessionEventArgs : SessionEventArgsBase
     {
-        internal TunnelConnectSessionEventArgs(ProxyEndPoint endPoint, IPEndPoint clientLocalEndPoint, IPEndPoint clientRemoteEndPoint, ConnectRequest request)
-            : base(endPoint, clientLocalEndPoint, clientRemoteEndPoint, request)
+        internal TunnelConnectSessionEventArgs(IPEndPoint clientLocalEndPoint, ConnectRequest request)
+            : base(clientLocalEndPoint, request)
         {
         }
     }
@@ -122,7 +116,6 @@ namespace Titanium.Web.Proxy.EventArguments
 
     public class CertificateSelectionEventArgs : ProxyEventArgsBase
     {
-        public X509Certificate? ClientCertificate { get; set; }
     }
 
     public class MultipartRequestPartSentEventArgs : ProxyEventArgsBase

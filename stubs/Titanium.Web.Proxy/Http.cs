@@ -139,8 +139,6 @@ namespace Titanium.Web.Proxy.Http
 
     public class WebSocketFrame
     {
-        public bool IsFinal { get; internal set; }
-
         public WebsocketOpCode OpCode { get; internal set; }
 
         public ReadOnlyMemory<byte> Data { get; internal set; }

@@ -7,11 +7,10 @@ namespace Titanium.Web.Proxy.Models
 {
     public abstract class ProxyEndPoint
     {
-        protected ProxyEndPoint(IPAddress ipAddress, int port, bool decryptSsl)
+        protected ProxyEndPoint(IPAddress ipAddress, int port)
         {
             IpAddress = ipAddress;
             Port = port;
-            DecryptSsl = decryptSsl;
         }
 
         public IPAddress IpAddress { get; }
@@ -19,15 +18,13 @@ namespace Titanium.Web.Proxy.Models
         /// <summary>The port asked for; after Start, the port listened on (0 picks a free one).</summary>
         public int Port { get; internal set; }
 
-        public bool DecryptSsl { get; }
-
         internal TcpListener? Listener { get; set; }
     }
 
     /// <summary>An endpoint that clients know as their proxy. Only the compiler needs it here.</summary>
     public class ExplicitProxyEndPoint : ProxyEndPoint
     {
-        public ExplicitProxyEndPoint(IPAddress ipAddress, int port, bool decryptSsl = true) : base(ipAddress, port, decryptSsl)
+        public ExplicitProxyEndPoint(IPAddress ipAddress, int port, bool decryptSsl = true) : base(ipAddress, port)
         {
         }
 
@@ -39,7 +36,7 @@ namespace Titanium.Web.Proxy.Models
     /// <summary>An endpoint that receives the clients' plain HTTP requests redirected to it.</summary>
     public class TransparentProxyEndPoint : ProxyEndPoint
     {
-        public TransparentProxyEndPoint(IPAddress ipAddress, int port, bool decryptSsl = true) : base(ipAddress, port, decryptSsl)
+        public TransparentProxyEndPoint(IPAddress ipAddress, int port, bool decryptSsl = true) : base(ipAddress, port)
         {
         }
 

@@ -44,8 +44,6 @@ namespace Titanium.Web.Proxy
 
         public IReadOnlyList<ProxyEndPoint> ProxyEndPoints => proxyEndPoints;
 
-        public bool ProxyRunning => stopping != null;
-
         /// <summary>Connections to origin servers that are open now.</summary>
         public int ServerConnectionCount => serverConnectionCount;
 
@@ -128,7 +126,7 @@ namespace Titanium.Web.Proxy
                 {
                     var clientStream = client.GetStream();
                     clientStream.ReadTimeout = ConnectionTimeOutSeconds * 1000;
-                    var (head, body) = await ReadMessage(clientStream, true);
+                    var (head, body) = await ReadRequest(clientStream);
                     if (head == null)
                         return;
                     var request = ParseRequest(head, body);
@@ -138,7 +136,7 @@ namespace Titanium.Web.Proxy
                         return;
                     }
 
-                    session = new SessionEventArgs(endPoint, (IPEndPoint)client.Client.LocalEndPoint!, (IPEndPoint)client.Client.RemoteEndPoint!, request);
+                    session = new SessionEventArgs((IPEndPoint)client.Client.LocalEndPoint!, request);
                     await Raise(BeforeRequest, session);
                     if (session.HandlerResponse != null || session.ServerConnectionTerminated)
                     {
@@ -214,10 +212,10 @@ namespace Titanium.Web.Proxy
         }
 
         /// <summary>
-        /// Reads a message head up to the empty line, then the body that Content-Length gives.
+        /// Reads a request head up to the empty line, then the body that Content-Length gives.
         /// A null head means the client sent nothing.
         /// </summary>
-        private static async Task<(string? head, byte[] body)> ReadMessage(Stream stream, bool isRequest)
+        private static async Task<(string? head, byte[] body)> ReadRequest(Stream stream)
         {
             var buffer = new List<byte>();
             var one = new byte[1];
