@@ -87,7 +87,12 @@ static struct {
     int nexts; GuidValue *exts;
     int nsites; SiteEntry *sites;
     int nlog; LogUrlInfo *log;
+    char *raw_log; size_t raw_log_size;                          /* the journal, when unread */
 } db;
+
+/* Only the journal's calls read its records; every other call carries its lines through as they
+   are, which keeps the proxy's per-request calls from parsing the whole journal. */
+static int with_journal;
 
 static int lock_fd = -1;
 
@@ -121,7 +126,7 @@ static void *grow(void *array, int count, size_t size)
 
 static void free_db(void)
 {
-    free(db.policies); free(db.allowed); free(db.urls); free(db.exts); free(db.sites); free(db.log);
+    free(db.policies); free(db.allowed); free(db.urls); free(db.exts); free(db.sites); free(db.log); free(db.raw_log);
     memset(&db, 0, sizeof db);
 }
 
@@ -169,7 +174,15 @@ static BOOL load(void)
     if (!f)
         return 0;
     while (getline(&line, &cap, f) > 0) {
-        int n = split(line, fl, 24);
+        int n;
+        if (!with_journal && !strncmp(line, "log\t", 4)) {
+            size_t length = strlen(line);
+            db.raw_log = realloc(db.raw_log, db.raw_log_size + length);
+            memcpy(db.raw_log + db.raw_log_size, line, length);
+            db.raw_log_size += length;
+            continue;
+        }
+        n = split(line, fl, 24);
         if (!strcmp(fl[0], "status") && n >= 5) {
             db.status = atoi(fl[1]); db.period = atof(fl[2]); db.pause_until = atoll(fl[3]);
             copy_str(db.boot_id, sizeof db.boot_id, fl[4]);
@@ -251,6 +264,8 @@ static BOOL save(void)
                 db.urls[i].url.start, db.urls[i].url.stop, db.urls[i].url.url);
     for (i = 0; i < db.nsites; i++)
         fprintf(f, "site\t%s\t%d\n", db.sites[i].host, db.sites[i].cuid);
+    if (db.raw_log_size)
+        fwrite(db.raw_log, 1, db.raw_log_size, f);
     for (i = db.nlog > MAX_LOG ? db.nlog - MAX_LOG : 0; i < db.nlog; i++) {
         LogUrlInfo *e = &db.log[i];
         fprintf(f, "log\t%lld\t%d\t%d\t", e->datetime, e->allow_act, e->n_categories);
@@ -286,10 +301,12 @@ static BOOL end(BOOL result, BOOL changed)
 /* The engine is not thread safe; this serializes the threads of one process. */
 static pthread_mutex_t engine_mutex = PTHREAD_RECURSIVE_MUTEX_INITIALIZER_NP;
 #define BEGIN() pthread_mutex_lock(&engine_mutex); if (!begin()) return end_unlock(0, 0)
+#define BEGIN_JOURNAL() pthread_mutex_lock(&engine_mutex); with_journal = 1; if (!begin()) return end_unlock(0, 0)
 #define END(result, changed) return end_unlock(result, changed)
 static BOOL end_unlock(BOOL result, BOOL changed)
 {
     result = end(result, changed);
+    with_journal = 0;
     pthread_mutex_unlock(&engine_mutex);
     return result;
 }
@@ -300,6 +317,22 @@ static Policy *find_policy(const char *guid)
         if (!strcasecmp(db.policies[i].guid, guid))
             return &db.policies[i];
     return NULL;
+}
+
+/* Appends an empty policy with the next free id; pointers into db.policies are stale after it. */
+static Policy *add_policy(const char *guid)
+{
+    Policy *p;
+    int id = 0;
+    for (int i = 0; i < db.npolicies; i++)
+        if (db.policies[i].id > id)
+            id = db.policies[i].id;
+    db.policies = grow(db.policies, db.npolicies, sizeof *db.policies);
+    p = &db.policies[db.npolicies++];
+    memset(p, 0, sizeof *p);
+    p->id = id + 1;
+    copy_str(p->guid, sizeof p->guid, guid);
+    return p;
 }
 
 /* Removes the entries of a guid from a guid/value table. */
@@ -617,19 +650,16 @@ EXPORT BOOL RemovePolicy(const char *guid)
 EXPORT BOOL CreatePolicyOnBase(const char *guid, const char *base_guid)
 {
     Policy *base, *p;
-    int id = 0;
+    int id;
     BEGIN();
     base = find_policy(base_guid);
     if (!base || !guid || !*guid || find_policy(guid))
         END(0, 0);
-    for (int i = 0; i < db.npolicies; i++)
-        if (db.policies[i].id > id)
-            id = db.policies[i].id;
-    db.policies = grow(db.policies, db.npolicies, sizeof *db.policies);
+    id = add_policy(guid)->id;
     base = find_policy(base_guid);
-    p = &db.policies[db.npolicies++];
+    p = find_policy(guid);
     *p = *base;
-    p->id = id + 1;
+    p->id = id;
     p->is_standart = 0;
     copy_str(p->guid, sizeof p->guid, guid);
     snprintf(p->name, sizeof p->name, "%.200s (копия)", base->name);
@@ -734,24 +764,15 @@ EXPORT BOOL ImportPolicyFromString(const char *xml)
     char guid[64], name[1024], settings[256], value[1024];
     const char *tag;
     Policy *p;
-    int id = 0;
     BEGIN();
     if (!xml || strncmp(xml, "<policy ", 8) || !xml_attribute(xml, "guid", guid, sizeof guid) ||
         !xml_attribute(xml, "name", name, sizeof name) || !xml_attribute(xml, "settings", settings, sizeof settings))
         END(0, 0);
     p = find_policy(guid);
-    if (p) {
+    if (p)
         remove_policy_data(p->guid);
-    } else {
-        for (int i = 0; i < db.npolicies; i++)
-            if (db.policies[i].id > id)
-                id = db.policies[i].id;
-        db.policies = grow(db.policies, db.npolicies, sizeof *db.policies);
-        p = &db.policies[db.npolicies++];
-        memset(p, 0, sizeof *p);
-        p->id = id + 1;
-        copy_str(p->guid, sizeof p->guid, guid);
-    }
+    else
+        p = add_policy(guid);
     copy_str(p->name, sizeof p->name, name);
     parse_ints(settings, p->m, M_COUNT);
     for (tag = strstr(xml, "<allow "); tag; tag = strstr(tag + 1, "<allow "))
@@ -1014,7 +1035,7 @@ EXPORT BOOL CheckURL(const char *guid, const char *host, CheckParams *params)
 
 EXPORT BOOL SaveLogUrl(const LogUrlInfo *info)
 {
-    BEGIN();
+    BEGIN_JOURNAL();
     db.log = grow(db.log, db.nlog, sizeof *db.log);
     db.log[db.nlog] = *info;
     if (db.log[db.nlog].n_categories < 0 || db.log[db.nlog].n_categories > 10)
@@ -1028,7 +1049,7 @@ EXPORT BOOL GetLogUrls(long long from, long long to, int max, LogUrlInfo **recor
 {
     OWNED_BUFFER(LogUrlInfo, found);
     int n = 0, first;
-    BEGIN();
+    BEGIN_JOURNAL();
     OWN(found, db.nlog);
     for (int i = 0; i < db.nlog; i++)
         if (db.log[i].datetime >= from && db.log[i].datetime <= to)
@@ -1041,7 +1062,7 @@ EXPORT BOOL GetLogUrls(long long from, long long to, int max, LogUrlInfo **recor
 
 EXPORT BOOL ClearLogUrls(void)
 {
-    BEGIN();
+    BEGIN_JOURNAL();
     db.nlog = 0;
     END(1, 1);
 }
