@@ -15,13 +15,13 @@ public static class UrlExtensions
         // Replaces every existing value of paramName, or adds the key if it is absent.
         qscoll[paramName] = value;
         // ? after PathAndQuery, inside Fragment, "?" doens't need to be escaped
-        return new Uri(urlWithoutQuery + "?" + qscoll);
+        return new Uri(urlWithoutQuery + "?" + qscoll + url.Fragment);
     }
 
     public static String AbsoluteUriExcludingQuery(this Uri url)
     {
-        // Drops everything from the first '?' on, including any fragment after the query.
-        return url.AbsoluteUri.Split('?').FirstOrDefault() ?? String.Empty;
+        // Drops the query and the fragment.
+        return url.GetLeftPart(UriPartial.Path);
     }
 
     public static Boolean ReplaceParameters(this Uri url, String value, ref Uri newUri)

@@ -148,12 +148,12 @@ public static class UrlExtensions
 
         // The collection reserialises the whole query, so other parameters may come back encoded
         // differently.
-        return new Uri(url.AbsoluteUriExcludingQuery() + "?" + qscoll.ToString());
+        return new Uri(url.AbsoluteUriExcludingQuery() + "?" + qscoll.ToString() + url.Fragment);
     }
 
     public static string AbsoluteUriExcludingQuery(this Uri url)
     {
-        return url.AbsoluteUri.Split('?')[0];
+        return url.GetLeftPart(UriPartial.Path);
     }
 
     /// <summary>

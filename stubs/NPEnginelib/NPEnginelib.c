@@ -994,14 +994,28 @@ static int host_matches(const char *host, const char *pattern)
     return h > p && host[h - p - 1] == '.' && !strcasecmp(host + h - p, pattern);
 }
 
-/* A list entry may carry a scheme and a path: only its host counts. */
+/* A list entry may carry a scheme and a path: only its host counts. A '*' at its start or end
+   stands for any text there ("*.site.com", "site*"). */
 static int list_matches(const char *host, const char *entry)
 {
     char pattern[512];
     const char *start = strstr(entry, "://");
+    size_t h = strlen(host), p;
+    int lead, trail;
     copy_str(pattern, sizeof pattern, start ? start + 3 : entry);
     pattern[strcspn(pattern, "/:?#")] = 0;
-    return host_matches(host, pattern);
+    p = strlen(pattern);
+    lead = p > 1 && pattern[0] == '*';
+    trail = p > 1 && pattern[p - 1] == '*';
+    if (!lead && !trail)
+        return host_matches(host, pattern);
+    pattern[p - trail] = 0;
+    p -= lead + trail;
+    if (lead && trail)
+        return strcasestr(host, pattern + 1) != NULL;
+    if (lead)
+        return h >= p && !strcasecmp(host + h - p, pattern + 1);
+    return !strncasecmp(host, pattern, p);
 }
 
 /* Under the policy: white list allows (category 0), black list blocks (category -1), a site's

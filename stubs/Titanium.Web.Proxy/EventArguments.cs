@@ -94,6 +94,8 @@ namespace Titanium.Web.Proxy.EventArguments
             : base(clientLocalEndPoint, request)
         {
         }
+
+        public bool DecryptSsl { get; set; } = true;
     }
 
     public class BeforeSslAuthenticateEventArgs : ProxyEventArgsBase

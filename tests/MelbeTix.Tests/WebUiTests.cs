@@ -52,7 +52,7 @@ public class WebUiTests
     }
 
     [Fact]
-    public void Hosts_AreAddedImportedSwitchedDeletedAndExported()
+    public void Hosts_AreAddedImportedSwitchedDeletedAndExported_ButNotByAPlainLink()
     {
         WebUiFixture.Get(Client, "/");
         WebUiFixture.Post(Client, "/Host/AddHost", new() { ["HostNew"] = "bad.com", ["Access"] = "1" }, "/Host/Hosts");
@@ -65,15 +65,16 @@ public class WebUiTests
         Client.PostAsync("/Host/ImportHosts", import).Wait();
 
         Assert.Contains("Импортировано ресурсов: 2", WebUiFixture.Get(Client, "/Host/Hosts"));
-        Client.GetAsync("/Host/Allow?host=bad.com").Wait();
-        Client.GetAsync("/Host/Disallow?host=good.org").Wait();
-        Client.GetAsync("/Host/Delete?host=second.ru").Wait();
+        Client.GetAsync("/Host/Delete?host=first.net").Wait();
+        WebUiFixture.Post(Client, "/Host/Allow", new() { ["host"] = "bad.com" }, "/Host/Hosts");
+        WebUiFixture.Post(Client, "/Host/Disallow", new() { ["host"] = "good.org" }, "/Host/Hosts");
+        WebUiFixture.Post(Client, "/Host/Delete", new() { ["host"] = "second.ru" }, "/Host/Hosts");
 
         string export = Client.GetStringAsync("/Host/ExportHosts").Result;
         var lines = export.TrimStart('\uFEFF').Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).OrderBy(l => l);
         Assert.Equal(new[] { "bad.com;Разрешён", "first.net;Разрешён", "good.org;Запрещён", "Ресурс;Доступ" }, lines);
         foreach (string host in new[] { "bad.com", "first.net", "good.org" })
-            Client.GetAsync("/Host/Delete?host=" + host).Wait();
+            WebUiFixture.Post(Client, "/Host/Delete", new() { ["host"] = host }, "/Host/Hosts");
     }
 
     [Fact]

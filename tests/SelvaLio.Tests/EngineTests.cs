@@ -79,6 +79,13 @@ public class EngineTests
     }
 
     [Fact]
+    public void TermInAQuery_IsMaskedByTheEngine()
+    {
+        Assert.Equal("q=a *** word", FilterData.TermReplaceInParam("bad", "q=a bad word"));
+        Assert.Equal(string.Empty, FilterData.TermReplaceInParam("bad", "q=good"));
+    }
+
+    [Fact]
     public void StatusSet_IsReadBack_AndAPauseEndsByItself()
     {
         FilterStatusManager.SetStatus(FilterData.StatusFilter.Pause, 0.02);

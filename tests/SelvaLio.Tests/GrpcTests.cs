@@ -109,15 +109,15 @@ public class GrpcTests
             service.Call<ListUrlProfile, ListUrlResponse>("GetListURLs", profile).ListUrls.Select(u => (u.EnumURL, u.Url, u.StopTime));
 
         Add("http://Bad.Site.com/page", EnumURL.UrlInBlackList);
-        Add("good.org", EnumURL.UrlInWhiteList);
-        Assert.Equal(new[] { (EnumURL.UrlInBlackList, "bad.site.com", 99L), (EnumURL.UrlInWhiteList, "good.org", 99L) }, Lists());
+        Add("*.good.org", EnumURL.UrlInWhiteList);
+        Assert.Equal(new[] { (EnumURL.UrlInBlackList, "bad.site.com/page", 99L), (EnumURL.UrlInWhiteList, "*.good.org", 99L) }, Lists());
 
-        Add("bad.site.com", EnumURL.UrlInWhiteList);
+        Add("bad.site.com/page", EnumURL.UrlInWhiteList);
         Add("not a url!", EnumURL.UrlInBlackList);
-        Assert.Equal(new[] { (EnumURL.UrlInWhiteList, "good.org", 99L), (EnumURL.UrlInWhiteList, "bad.site.com", 99L) }, Lists());
+        Assert.Equal(new[] { (EnumURL.UrlInWhiteList, "*.good.org", 99L), (EnumURL.UrlInWhiteList, "bad.site.com/page", 99L) }, Lists());
 
-        service.Call<ListUrlRemove, Empty>("RemoveURLFromList", new ListUrlRemove { Profile = profile, Url = "good.org" });
-        service.Call<ListUrlRemove, Empty>("RemoveURLFromList", new ListUrlRemove { Profile = profile, Url = "bad.site.com" });
+        service.Call<ListUrlRemove, Empty>("RemoveURLFromList", new ListUrlRemove { Profile = profile, Url = "*.good.org" });
+        service.Call<ListUrlRemove, Empty>("RemoveURLFromList", new ListUrlRemove { Profile = profile, Url = "bad.site.com/page" });
         Assert.Empty(Lists());
     }
 

@@ -51,6 +51,8 @@ namespace MelbeTix.Controllers
             return View(newModel);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public IActionResult Allow(string host)
         {
             try
@@ -64,6 +66,8 @@ namespace MelbeTix.Controllers
             return RedirectToAction(nameof(Hosts));
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public IActionResult Disallow(string host)
         {
             try
@@ -78,6 +82,8 @@ namespace MelbeTix.Controllers
             return RedirectToAction(nameof(Hosts));
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public IActionResult Delete(string host)
         {
             if (!String.IsNullOrEmpty(host))
@@ -127,6 +133,8 @@ namespace MelbeTix.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public IActionResult AddHost(HostModel model)
         {
             try

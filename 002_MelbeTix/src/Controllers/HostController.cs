@@ -47,6 +47,8 @@ public class HostController : Controller
         return View(hostModel);
     }
 
+    [HttpPost]
+    [ValidateAntiForgeryToken]
     public IActionResult Allow(string host)
     {
         try
@@ -60,6 +62,8 @@ public class HostController : Controller
         return RedirectToAction("Hosts");
     }
 
+    [HttpPost]
+    [ValidateAntiForgeryToken]
     public IActionResult Disallow(string host)
     {
         try
@@ -73,6 +77,8 @@ public class HostController : Controller
         return RedirectToAction("Hosts");
     }
 
+    [HttpPost]
+    [ValidateAntiForgeryToken]
     public IActionResult Delete(string host)
     {
         if (!string.IsNullOrEmpty(host))

@@ -33,21 +33,26 @@ namespace SelvaLio.Engine
         [DllImport("libNPEnginelib.so", CallingConvention = CallingConvention.Cdecl)]
         public static extern void GetVersionDraroVia(out int version, out int typeCF);
 
-        [DllImport("libNPEnginelib.so", CallingConvention = CallingConvention.Cdecl)]
-        public static extern string GetVersionDisplayDraroVia();
+        [DllImport("libNPEnginelib.so", EntryPoint = "GetVersionDisplayDraroVia", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr GetVersionDisplayDraroViaPtr();
 
         [DllImport("libNPEnginelib.so", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool PutLicenseDraroVia(string licence, string login);
 
-        [DllImport("libNPEnginelib.so", CallingConvention = CallingConvention.Cdecl)]
-        public static extern string GetGuidInstallation();
+        [DllImport("libNPEnginelib.so", EntryPoint = "GetGuidInstallation", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr GetGuidInstallationPtr();
 
         [DllImport("libNPEnginelib.so", CallingConvention = CallingConvention.Cdecl)]
-        public static extern bool TermReplaceInParam(string term, char[] query);
+        public static extern bool TermReplaceInParam(string term, [In, Out] char[] query);
 
         #endregion IMPORT METHODS
 
         #region METHODS
+
+        // The engine keeps the strings it returns, so they are copied and not freed.
+        public static string GetVersionDisplayDraroVia() => Marshal.PtrToStringUTF8(GetVersionDisplayDraroViaPtr());
+
+        public static string GetGuidInstallation() => Marshal.PtrToStringUTF8(GetGuidInstallationPtr());
 
         public static Guid GetGuidInstallation_GUID()
         {

@@ -35,7 +35,7 @@ namespace SelvaLio.Engine
         private static extern IntPtr GetGuidInstallation();
 
         [DllImport("NPEnginelib.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern bool TermReplaceInParam(string term, char[] query);
+        public static extern bool TermReplaceInParam(string term, [In, Out] char[] query);
 
         public static string GetVersionDisplayDraroViaString()
         {

@@ -667,15 +667,15 @@ namespace SelvaLio.ServicesGRPC
                     _logger.LogError("[AddURLToList] URL is not valid");
                     return Task.FromResult(new Empty());
                 }
-                clearURL = m.Groups["5"].Value;
+                clearURL = m.Groups["host"].Value;
                 int iSharp = clearURL.LastIndexOf("#");
                 if (iSharp > 0)
                 {
                     clearURL = clearURL.Substring(0, iSharp);
                 }
 
-                Engine.EnumURL typeUrl = (Engine.EnumURL)(listUrlRequest.UrlData.EnumURL == EnumURL.UrlInBlackList ? Engine.EnumURL.UrlInWhiteList : 
-                    Engine.EnumURL.UrlInBlackList);
+                Engine.EnumURL typeUrl = (Engine.EnumURL)(listUrlRequest.UrlData.EnumURL == EnumURL.UrlInBlackList ? Engine.EnumURL.UrlInBlackList : 
+                    Engine.EnumURL.UrlInWhiteList);
                 AddUrlsExcept(listUrlRequest.Profile.GuidProfile, clearURL, typeUrl, new Engine.StructListURL()
                 {
                     m_url = clearURL,

@@ -501,8 +501,8 @@ namespace SelvaLio.ServicesGRPC
                             message = "Offline login success";
                             _logger.LogInformation("[Login] Offline authentication succeeded (WebException)");
                         } else {
-                            result = GetLicenseResult.WrongAccount;
-                            message = "Login incorrect (offline)";
+                            result = GetLicenseResult.NetworkError;
+                            message = "Network error and password verification failed";
                         }
                     }
                 }
@@ -769,7 +769,7 @@ namespace SelvaLio.ServicesGRPC
                     return Task.FromResult(new Empty());
                 }
 
-                strURL = matchUrl.Groups["5"].Value.ToLowerInvariant();
+                strURL = matchUrl.Groups["host"].Value.ToLowerInvariant();
                 int posLabel = strURL.LastIndexOf("#");
                 if (posLabel > 0) {
                     strURL = strURL.Substring(0, posLabel);

@@ -119,52 +119,59 @@ namespace SelvaLio.Engine.Entities
         {
             try
             {
-                using (Mutex mutex = new Mutex(true, "Synchronize_Mutex"))
+                using (Mutex mutex = new Mutex(false, "Synchronize_Mutex"))
                 {
                     if (!mutex.WaitOne(0))
                     {
                         return;
                     }
 
-                    if (!LocalDB.Load())
+                    try
                     {
-                        return;
+                        if (!LocalDB.Load())
+                        {
+                            return;
+                        }
+
+                        string guidInstall = FilterData.GetGuidInstallation();
+                        if (!FilterData.IsValidGuidInstallation(guidInstall))
+                        {
+                            _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstall);
+                            return;
+                        }
+
+                        IEnumerable<SynchPolicy> clientPolicies = GetSynchPolicies();
+
+                        List<SynchPolicy>? serverPolicies;
+                        string? currentPolicyId;
+                        bool isPasswordChanged;
+
+                        EnumRequestResult result = Server.GateClient.SynchronizePolicies(guidInstall,
+                                                                                         LocalDB.Data.PasswordHash,
+                                                                                         clientPolicies,
+                                                                                         out serverPolicies,
+                                                                                         out isPasswordChanged,
+                                                                                         out currentPolicyId);
+                        if (result != EnumRequestResult.Done)
+                        {
+                            _logger?.LogError("[Synchronize] result: {0}", result);
+                            return;
+                        }
+
+                        if (isPasswordChanged)
+                        {
+                            LocalDB.Data.PasswordHash = null; // Сбрасываем хеш пароля, забыв о факте его существования на сервере
+                        }
+
+                        if (SetSynchPolicies(serverPolicies, currentPolicyId))
+                        {
+                            LocalDB.Save();
+                            _logger?.LogInformation("[Synchronize] Success");
+                        }
                     }
-
-                    string guidInstall = FilterData.GetGuidInstallation();
-                    if (!FilterData.IsValidGuidInstallation(guidInstall))
+                    finally
                     {
-                        _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstall);
-                        return;
-                    }
-
-                    IEnumerable<SynchPolicy> clientPolicies = GetSynchPolicies();
-
-                    List<SynchPolicy>? serverPolicies;
-                    string? currentPolicyId;
-                    bool isPasswordChanged;
-
-                    EnumRequestResult result = Server.GateClient.SynchronizePolicies(guidInstall,
-                                                                                     LocalDB.Data.PasswordHash,
-                                                                                     clientPolicies,
-                                                                                     out serverPolicies,
-                                                                                     out isPasswordChanged,
-                                                                                     out currentPolicyId);
-                    if (result != EnumRequestResult.Done)
-                    {
-                        _logger?.LogError("[Synchronize] result: {0}", result);
-                        return;
-                    }
-
-                    if (isPasswordChanged)
-                    {
-                        LocalDB.Data.PasswordHash = null; // Сбрасываем хеш пароля, забыв о факте его существования на сервере
-                    }
-
-                    if (SetSynchPolicies(serverPolicies, currentPolicyId))
-                    {
-                        LocalDB.Save();
-                        _logger?.LogInformation("[Synchronize] Success");
+                        mutex.ReleaseMutex();
                     }
                 }
             }

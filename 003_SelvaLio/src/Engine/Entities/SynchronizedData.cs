@@ -93,7 +93,8 @@ namespace SelvaLio.Engine.Entities
 
         public static bool Load()
         {
-            data = null;
+            // Read into a local, so other threads never see the data missing while it loads.
+            SynchronizedData loaded = null;
             try
             {
                 using (var file = new FileStream(FileDB, FileMode.Open))
@@ -101,7 +102,7 @@ namespace SelvaLio.Engine.Entities
                     try
                     {
                         XmlSerializer xmlSerializer = new XmlSerializer(typeof(SynchronizedData));
-                        data = (SynchronizedData)xmlSerializer.Deserialize(file);
+                        loaded = (SynchronizedData)xmlSerializer.Deserialize(file);
                     }
                     catch (System.Runtime.Serialization.SerializationException)
                     {}
@@ -116,6 +117,7 @@ namespace SelvaLio.Engine.Entities
             catch (Exception)
             {}
 
+            data = loaded;
             return data != null;
         }
     }

@@ -413,7 +413,7 @@ namespace SelvaLio.Engine.Server
                                         using (XmlReader xmlProfiles = reader.ReadSubtree())
                                             while (xmlProfiles.ReadToFollowing("profile"))
                                             {
-                                                var policy = Entities.SynchPolicy.CreateFromReadXml(reader);
+                                                var policy = Entities.SynchPolicy.CreateFromReadXml(xmlProfiles);
                                                 serverPolicies.Add(policy);
                                             }
                                     }

@@ -486,7 +486,7 @@ namespace SelvaLio.Engine.Server
                                             {
                                                 while (reader2.ReadToFollowing("profile"))
                                                 {
-                                                    SynchPolicy tmpProfile = SynchPolicy.CreateFromReadXml(reader);
+                                                    SynchPolicy tmpProfile = SynchPolicy.CreateFromReadXml(reader2);
                                                     serverPolicies.Add(tmpProfile);
                                                 }
                                             }

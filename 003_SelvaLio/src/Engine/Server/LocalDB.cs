@@ -164,7 +164,8 @@ namespace SelvaLio.Engine.Server
         {
             lock (_fileLock)
             {
-                data = null;
+                // Read into a local, so other threads never see the data missing while it loads.
+                SynchronizedData loaded = null;
 
                 try
                 {
@@ -173,7 +174,7 @@ namespace SelvaLio.Engine.Server
                         try
                         {
                             XmlSerializer xml = new XmlSerializer(typeof(SynchronizedData));
-                            data = (SynchronizedData)xml.Deserialize(file);
+                            loaded = (SynchronizedData)xml.Deserialize(file);
                         }
                         catch (System.Runtime.Serialization.SerializationException ex)
                         {
@@ -194,6 +195,7 @@ namespace SelvaLio.Engine.Server
                     ServiceDebugLog.Print("LocalDB::Load: Exception {0}", ex.Message);
                 }
 
+                data = loaded;
                 return data != null;
             }
         }

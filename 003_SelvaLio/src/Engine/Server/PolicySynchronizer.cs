@@ -303,7 +303,7 @@ namespace SelvaLio.Engine.Server
         {
             try
             {
-                using (Mutex mutexSynchronize = new Mutex(true, "Synchronize_Mutex"))
+                using (Mutex mutexSynchronize = new Mutex(false, "Synchronize_Mutex"))
                 {
                     // Выполнять синхронизацию только, если не установлен мутекс
                     if (!mutexSynchronize.WaitOne(0))
@@ -311,41 +311,48 @@ namespace SelvaLio.Engine.Server
                         return;
                     }
 
-                    if (!LocalDB.Load())
+                    try
                     {
-                        return;
+                        if (!LocalDB.Load())
+                        {
+                            return;
+                        }
+
+                        string guidInstall = FilterData.GetGuidInstallationString();
+
+                        if (!FilterData.IsValidGuidInstallation(guidInstall))
+                        {
+                            _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstall);
+                            return;
+                        }
+
+                        IEnumerable<SynchPolicy> synchPolicies = GetSynchPolicies();
+
+                        EnumRequestResult result = GateClient.SynchronizePolicies(guidInstall, LocalDB.Data.PasswordHash, synchPolicies,
+                            out List<SynchPolicy> policies, out bool resetPassword, out string guidDefPolicy);
+                        if (result != EnumRequestResult.Done)
+                        {
+                            ServiceDebugLog.Print("Synchronize: result: {0}", result);
+                            _logger?.LogError("[Synchronize] result: {0}", result);
+                            return;
+                        }
+
+                        if (resetPassword)
+                        {
+                            LocalDB.Data.PasswordHash = null;
+                        }
+
+                        if (SetSynchPolicies(policies, guidDefPolicy))
+                        {
+                            TermsLoad.LoadTermsFromDB();
+                            LocalDB.Save();
+
+                            _logger?.LogInformation("[Synchronize] Success");
+                        }
                     }
-
-                    string guidInstall = FilterData.GetGuidInstallationString();
-
-                    if (!FilterData.IsValidGuidInstallation(guidInstall))
+                    finally
                     {
-                        _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstall);
-                        return;
-                    }
-
-                    IEnumerable<SynchPolicy> synchPolicies = GetSynchPolicies();
-
-                    EnumRequestResult result = GateClient.SynchronizePolicies(guidInstall, LocalDB.Data.PasswordHash, synchPolicies,
-                        out List<SynchPolicy> policies, out bool resetPassword, out string guidDefPolicy);
-                    if (result != EnumRequestResult.Done)
-                    {
-                        ServiceDebugLog.Print("Synchronize: result: {0}", result);
-                        _logger?.LogError("[Synchronize] result: {0}", result);
-                        return;
-                    }
-
-                    if (resetPassword)
-                    {
-                        LocalDB.Data.PasswordHash = null;
-                    }
-
-                    if (SetSynchPolicies(policies, guidDefPolicy))
-                    {
-                        TermsLoad.LoadTermsFromDB();
-                        LocalDB.Save();
-
-                        _logger?.LogInformation("[Synchronize] Success");
+                        mutexSynchronize.ReleaseMutex();
                     }
                 }
             }

@@ -31,39 +31,46 @@ public static class TermsLoad
         {
             // WaitOne(0) does not block, so a tick that finds another run holding this named mutex
             // returns at once instead of queuing.
-            using (Mutex multi = new Mutex(true, "TermsLoad_Mutex"))
+            using (Mutex multi = new Mutex(false, "TermsLoad_Mutex"))
             {
                 if (!multi.WaitOne(0))
                 {
                     return;
                 }
 
-                if (!LocalDB.Load())
-                    return;
+                try
+                {
+                    if (!LocalDB.Load())
+                        return;
 
-                string? guidInstallation = FilterData.GetGuidInstallation();
-                if (!FilterData.IsValidGuidInstallation(guidInstallation))
-                {
-                    _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstallation);
-                    return;
+                    string? guidInstallation = FilterData.GetGuidInstallation();
+                    if (!FilterData.IsValidGuidInstallation(guidInstallation))
+                    {
+                        _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstallation);
+                        return;
+                    }
+                    // The request always starts from version 0; only the version returned in
+                    // termsVersionLoad is stored.
+                    Int64 termsVersion = 0;
+                    _logger?.LogInformation("[GetTermsFromOSF] guidInstall: {0}", guidInstallation);
+                    TermsInfoClass[]? termsInfo = CategoryData.GetTermsFromOSF(guidInstallation, termsVersion, out Int64 termsVersionLoad);
+                    if (termsInfo != null)
+                    {
+                        // Terms are swapped in before the version is stored and saved.
+                        FixTerms(termsInfo!);
+                        LocalDB.SetTermsVersion(termsVersionLoad);
+                        LocalDB.Save();
+                        _logger?.LogInformation("[GetTermsFromOSF] count: {0}", termsInfo.Length);
+                    }
+                    else
+                    {
+                        _logger?.LogError("[GetTermsFromOSF]");
+                        return;
+                    }
                 }
-                // The request always starts from version 0; only the version returned in
-                // termsVersionLoad is stored.
-                Int64 termsVersion = 0;
-                _logger?.LogInformation("[GetTermsFromOSF] guidInstall: {0}", guidInstallation);
-                TermsInfoClass[]? termsInfo = CategoryData.GetTermsFromOSF(guidInstallation, termsVersion, out Int64 termsVersionLoad);
-                if (termsInfo != null)
+                finally
                 {
-                    // Terms are swapped in before the version is stored and saved.
-                    FixTerms(termsInfo!);
-                    LocalDB.SetTermsVersion(termsVersionLoad);
-                    LocalDB.Save();
-                    _logger?.LogInformation("[GetTermsFromOSF] count: {0}", termsInfo.Length);
-                }
-                else
-                {
-                    _logger?.LogError("[GetTermsFromOSF]");
-                    return;
+                    multi.ReleaseMutex();
                 }
             }
         }

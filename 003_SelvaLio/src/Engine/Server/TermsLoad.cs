@@ -134,7 +134,7 @@ namespace SelvaLio.Engine.Server
     {
       try
       {
-        using (Mutex mutex = new Mutex(true, "TermsLoad_Mutex"))
+        using (Mutex mutex = new Mutex(false, "TermsLoad_Mutex"))
         {
           // Returns at once when another holder has the named mutex, so overlapping loads do not
           // run.
@@ -144,42 +144,49 @@ namespace SelvaLio.Engine.Server
             return;
           }
 
-          // The local store is read only if no terms are loaded yet.
-          if (m_npiTerms.npiTerms == null) { LoadTermsFromDB(); }
-
-          if (LocalDB.Load() == false) { return; }
-
-          string guidInstall = FilterData.GetGuidInstallationString();
-          if (FilterData.IsValidGuidInstallation(guidInstall) == false)
+          try
           {
-            _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstall);
-            return;
+            // The local store is read only if no terms are loaded yet.
+            if (m_npiTerms.npiTerms == null) { LoadTermsFromDB(); }
+
+            if (LocalDB.Load() == false) { return; }
+
+            string guidInstall = FilterData.GetGuidInstallationString();
+            if (FilterData.IsValidGuidInstallation(guidInstall) == false)
+            {
+              _logger?.LogError("[IsValidGuidInstallation] GUIDInstall: {0}", guidInstall);
+              return;
+            }
+
+            // The stored version is advanced only when the server returns terms.
+            long lastVer = LocalDB.GetTermsVersion();
+
+            ServiceDebugLog.Print("[GetTermsFromOSF] guidInstall: {0}", guidInstall);
+            _logger?.LogInformation("[GetTermsFromOSF] guidInstall: {0}", guidInstall);
+
+            TermsInfoClass[]? termsInfo = CategoryData.GetTermsFromOSF(guidInstall, lastVer, out long newVer);
+
+            if (termsInfo != null)
+            {
+              // FixTerms replaces both arrays whole, so the local store is read first and the
+              // server terms are set last.
+              LoadTermsFromDB();
+              FixTerms(termsInfo);
+              LocalDB.SetTermsVersion(newVer);
+              LocalDB.Save();
+
+              ServiceDebugLog.Print("[GetTermsFromOSF] count: {0}", termsInfo.Length);
+              _logger?.LogInformation("[GetTermsFromOSF] count: {0}", termsInfo.Length);
+            }
+            else
+            {
+              _logger?.LogInformation("[GetTermsFromOSF] is empty");
+              return;
+            }
           }
-
-          // The stored version is advanced only when the server returns terms.
-          long lastVer = LocalDB.GetTermsVersion();
-
-          ServiceDebugLog.Print("[GetTermsFromOSF] guidInstall: {0}", guidInstall);
-          _logger?.LogInformation("[GetTermsFromOSF] guidInstall: {0}", guidInstall);
-
-          TermsInfoClass[]? termsInfo = CategoryData.GetTermsFromOSF(guidInstall, lastVer, out long newVer);
-
-          if (termsInfo != null)
+          finally
           {
-            FixTerms(termsInfo);
-            // FixTerms replaces both arrays whole, so this reload overwrites the server terms just
-            // set whenever the local store yields terms.
-            LoadTermsFromDB();
-            LocalDB.SetTermsVersion(newVer);
-            LocalDB.Save();
-
-            ServiceDebugLog.Print("[GetTermsFromOSF] count: {0}", termsInfo.Length);
-            _logger?.LogInformation("[GetTermsFromOSF] count: {0}", termsInfo.Length);
-          }
-          else
-          {
-            _logger?.LogInformation("[GetTermsFromOSF] is empty");
-            return;
+            mutex.ReleaseMutex();
           }
         }
 

@@ -513,7 +513,7 @@ namespace SelvaLio.Engine.Server
                 Log(Microsoft.Extensions.Logging.LogLevel.Information,
                     "[RunUpdate] {0} {1}", psi.FileName, psi.Arguments);
 
-                var process = Process.Start(psi)!;
+                using var process = Process.Start(psi)!;
 
                 process.WaitForExit();
 
