@@ -91,8 +91,6 @@ namespace SelvaLio.ServicesGRPC
         public override Task<ListProfiles> GetProfiles(Empty empty, ServerCallContext context)
         {
             try {
-                Encoding enCoding = Encoding.GetEncoding(1251);
-
                 Policy[] policies = Engine.ProfileData.GetListProfiles();
                 ListProfiles policyList = new ListProfiles();
 
@@ -350,12 +348,9 @@ namespace SelvaLio.ServicesGRPC
             if (Engine.CategoryData.GetStandartCategoryPublic(StandartCategories.Slang, ref category)) {
                 cats.Add(new CategoryData { Cuid = category.m_Cuid });
             }
-            Encoding enCoding = Encoding.GetEncoding(1251);
-
             CategoryClass[] listCats = Engine.CategoryData.GetListAllCategories();
 
             foreach (CategoryClass cat in listCats) {
-                byte[] cp1251Bytes = Encoding.Convert(Encoding.UTF8, enCoding, enCoding.GetBytes(cat.m_NameCategory));
                 CategoryData categoryData = new CategoryData
                 {
                     IdCategory = cat.m_IdCategory,
@@ -439,9 +434,7 @@ namespace SelvaLio.ServicesGRPC
                                         PolicySynchronizer.Synchronize();
                                         TermsLoad.LoadData();
 
-                                        FilterData.StatusFilter statusDraroVia = FilterData.StatusFilter.Active;
-                                        double periodDraroVia = 0.0d;
-                                        FilterStatusManager.SetStatus(statusDraroVia, periodDraroVia);
+                                        FilterStatusManager.SetStatus(FilterData.StatusFilter.Active, 0.0d);
                                         _logger.LogInformation("[Login] success."); 
                                     } else {
                                         result = GetLicenseResult.Error;

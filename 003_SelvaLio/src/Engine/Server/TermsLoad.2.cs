@@ -185,7 +185,7 @@ public static class TermsLoad
 
     public static void Stop()
     {
-        m_timerTermLoad?.Change(-1, -1);
+        m_timerTermLoad?.Change(Timeout.Infinite, Timeout.Infinite);
     }
 
     private struct NPITerms

@@ -384,7 +384,7 @@ namespace SelvaLio.Engine.Server
     public static void Stop()
     {
       // Stops future callbacks only. A callback already running finishes.
-      m_timerTermLoad?.Change(-1, -1);
+      m_timerTermLoad?.Change(Timeout.Infinite, Timeout.Infinite);
     }
 
     static System.Threading.Timer? m_timerTermLoad = null;

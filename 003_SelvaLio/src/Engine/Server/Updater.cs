@@ -100,7 +100,7 @@ namespace SelvaLio.Engine.Server
         public static void Stop()
         {
             if (_timer != null)
-                _timer.Change(-1, -1);
+                _timer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         /// <summary>
@@ -594,7 +594,7 @@ namespace SelvaLio.Engine.Server
         {
             try
             {
-                foreach (var file in Directory.GetFiles(UpdatesDir, UPDATE_FILENAME_PREFIX + "_*"))
+                foreach (var file in Directory.GetFiles(UpdatesDir, UPDATE_FILENAME_PREFIX + UPDATE_FILENAME_SEPARATOR + "*"))
                 {
                     try { File.Delete(file); } catch { }
                 }
