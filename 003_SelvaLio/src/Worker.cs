@@ -11,7 +11,7 @@ public class Worker : BackgroundService
     /// <summary>
     /// Static, so all Worker instances share one proxy controller.
     /// </summary>
-    private static readonly ProxyTestController controller = new ProxyTestController();
+    private static readonly ProxyController controller = new ProxyController();
     
     public Worker(ILogger<Worker> logger)
     {

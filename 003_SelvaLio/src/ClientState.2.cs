@@ -3,7 +3,7 @@ using Titanium.Web.Proxy.EventArguments;
 
 namespace SelvaLio;
 
-public class SampleClientState
+public class ClientState
 {
     public StringBuilder PipelineInfo { get; } = new StringBuilder();
 }
@@ -13,13 +13,13 @@ public static class ProxyEventArgsBaseExtensions
     /// <summary>
     /// Attaches the state on the first call. Later calls on the same args return that instance.
     /// </summary>
-    public static SampleClientState GetState(this ProxyEventArgsBase args)
+    public static ClientState GetState(this ProxyEventArgsBase args)
     {
         if (args.ClientUserData == null)
         {
-            args.ClientUserData = new SampleClientState();
+            args.ClientUserData = new ClientState();
         }
 
-        return (SampleClientState)args.ClientUserData;
+        return (ClientState)args.ClientUserData;
     }
 }

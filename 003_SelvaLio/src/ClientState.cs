@@ -5,7 +5,7 @@ using Titanium.Web.Proxy.Http;
 
 namespace SelvaLio
 {
-    public class SampleClientState
+    public class ClientState
     {
         public StringBuilder PipelineInfo { get; } = new StringBuilder();
     }
@@ -16,12 +16,12 @@ namespace SelvaLio
         /// Creates the state on first use and returns the same object afterwards. Any other type
         /// already stored makes the cast throw.
         /// </summary>
-        public static SampleClientState GetState(this ProxyEventArgsBase args)
+        public static ClientState GetState(this ProxyEventArgsBase args)
         {
             if (args.ClientUserData == null)
-                args.ClientUserData = new SampleClientState();
+                args.ClientUserData = new ClientState();
 
-            return (SampleClientState)args.ClientUserData;
+            return (ClientState)args.ClientUserData;
         }
     }
 }
