@@ -45,7 +45,7 @@ public class AccountController : Controller
             return View(model);
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             LoginResult result = new DraroViaGRPCClient(channel).Login(new LoginData { Login = model.Email, Password = model.Password });
             if (result.Code == 0)
             {
@@ -74,7 +74,7 @@ public class AccountController : Controller
             return View(model);
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             RegisterResult result = new DraroViaGRPCClient(channel).Register(new RegisterData
             {
                 Nick = model.Nick,

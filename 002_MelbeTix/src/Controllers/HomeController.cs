@@ -32,7 +32,7 @@ public class HomeController : Controller
     /// <summary>
     /// The service's gRPC address.
     /// </summary>
-    public static string GetGRPAddressClient() => "http://localhost:5200";
+    public static string GetGrpcAddress() => "http://localhost:5200";
 
     /// <summary>
     /// The filter status for the layout, as a FilterStatusModel in ViewData["filter_status"].
@@ -47,7 +47,7 @@ public class HomeController : Controller
     {
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
             ViewData["license_info"] = AccountController.GetLicenseInfo(client, out _);
             FillStatusViewData(ViewData, client);
@@ -72,7 +72,7 @@ public class HomeController : Controller
     {
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
             bool active = client.GetStatus(new Empty()).Status == (int)StatusFilter.Active;
             client.SetStatus(new StatusRequest { Status = (int)(active ? StatusFilter.Disable : StatusFilter.Active), Period = 0 });

@@ -23,14 +23,14 @@ namespace MelbeTix.Controllers
             var newModel = new HostModel();
             try
             {
-                using var channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                using var channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                 var client = new DraroViaGRPCClient(channel);
                 int licenceNumber;
                 ViewData["license_info"] = AccountController.GetLicenseInfo(client, out licenceNumber);
                 ViewData["status_name"] = HomeController.GetStatus(client);
                 ViewData["version_info"] = client.GetVersionDraroVia(new Empty()).Version;
                 
-                var profile = GetCurrentProfile(client);
+                var profile = GetCurrentProfileGuid(client);
                 var hostListReplay = client.GetListURLs(new ListUrlProfile {GuidProfile = profile});
                 List<HostData> hostDatas = new List<HostData>();
                 foreach (var listUrl in hostListReplay.ListUrls)
@@ -90,9 +90,9 @@ namespace MelbeTix.Controllers
             {
                 try
                 {
-                    using var channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                    using var channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                     var client = new DraroViaGRPCClient(channel);
-                    var profile = GetCurrentProfile(client);
+                    var profile = GetCurrentProfileGuid(client);
                     var listUrlProfile = new ListUrlProfile { GuidProfile = profile };
                     var reply = client.RemoveURLFromList(new ListUrlRemove { Profile = listUrlProfile, Url = host});
 
@@ -109,9 +109,9 @@ namespace MelbeTix.Controllers
         {
             if(!String.IsNullOrEmpty(host))
             {
-                using var channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                using var channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                 var client = new DraroViaGRPCClient(channel);
-                var profile = GetCurrentProfile(client);
+                var profile = GetCurrentProfileGuid(client);
                 var listUrlProfile = new ListUrlProfile { GuidProfile = profile };
                 var reply = client.AddURLToList(new ListUrlAdd
                 {
@@ -121,7 +121,7 @@ namespace MelbeTix.Controllers
             }
         }
 
-        private string GetCurrentProfile(DraroViaGRPCClient client)
+        private string GetCurrentProfileGuid(DraroViaGRPCClient client)
         {
             if (HomeController.DataModel.CurrentProfile != null)
             {

@@ -24,14 +24,13 @@ public class HostController : Controller
         HostModel hostModel = new HostModel();
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
             ViewData["license_info"] = AccountController.GetLicenseInfo(client, out _);
             HomeController.FillStatusViewData(ViewData, client);
-            VersionResponse version = client.GetVersionDraroVia(new Empty());
-            ViewData["version_info"] = version.Version;
+            ViewData["version_info"] = client.GetVersionDraroVia(new Empty()).Version;
 
-            string guidProfile = GetCurrentProfile(client);
+            string guidProfile = GetCurrentProfileGuid(client);
             ListUrlResponse listUrlResponse = client.GetListURLs(new ListUrlProfile { GuidProfile = guidProfile });
             List<HostData> listHostData = new List<HostData>();
             foreach (var item in listUrlResponse.ListUrls)
@@ -85,11 +84,11 @@ public class HostController : Controller
         {
             try
             {
-                using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                 DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
-                string guidProfile = GetCurrentProfile(client);
+                string guidProfile = GetCurrentProfileGuid(client);
                 ListUrlProfile listUrlProfile = new ListUrlProfile { GuidProfile = guidProfile };
-                Empty _ = client.RemoveURLFromList(new ListUrlRemove { Profile = listUrlProfile, Url = host });
+                client.RemoveURLFromList(new ListUrlRemove { Profile = listUrlProfile, Url = host });
             }
             catch (RpcException exc)
             {
@@ -106,11 +105,11 @@ public class HostController : Controller
     {
         if (!string.IsNullOrEmpty(host))
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
-            string guidProfile = GetCurrentProfile(client);
+            string guidProfile = GetCurrentProfileGuid(client);
             ListUrlProfile listUrlProfile = new ListUrlProfile { GuidProfile = guidProfile };
-            Empty _ = client.AddURLToList(new ListUrlAdd
+            client.AddURLToList(new ListUrlAdd
             {
                 Profile = listUrlProfile,
                 UrlData = new ListURL { EnumURL = enumUrl, StartTime = 0, StopTime = 0, Url = host }
@@ -118,7 +117,7 @@ public class HostController : Controller
         }
     }
 
-    private string GetCurrentProfile(DraroViaGRPCClient client)
+    private string GetCurrentProfileGuid(DraroViaGRPCClient client)
     {
         if (HomeController.DataModel.CurrentProfile != null)
         {
@@ -138,9 +137,9 @@ public class HostController : Controller
     {
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
-            ListUrlResponse listUrlResponse = client.GetListURLs(new ListUrlProfile { GuidProfile = GetCurrentProfile(client) });
+            ListUrlResponse listUrlResponse = client.GetListURLs(new ListUrlProfile { GuidProfile = GetCurrentProfileGuid(client) });
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("Ресурс;Доступ");
             foreach (var item in listUrlResponse.ListUrls)

@@ -27,12 +27,11 @@ public class JournalController : Controller
         JournalViewModel model = new JournalViewModel { Period = period, SearchHost = search ?? string.Empty, Sort = sort ?? string.Empty, SortDesc = desc };
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
             ViewData["license_info"] = AccountController.GetLicenseInfo(client, out _);
             HomeController.FillStatusViewData(ViewData, client);
-            VersionResponse version = client.GetVersionDraroVia(new Empty());
-            ViewData["version_info"] = version.Version;
+            ViewData["version_info"] = client.GetVersionDraroVia(new Empty()).Version;
 
             (DateTime from, DateTime to) = JournalViewModel.GetPeriodRange(period);
             JournalReply reply = client.GetJournal(new JournalRequest { From = Timestamp.FromDateTime(from), To = Timestamp.FromDateTime(to), MaxCount = 5000 });
@@ -88,9 +87,9 @@ public class JournalController : Controller
     {
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
-            Empty _ = client.ClearJournal(new Empty());
+            client.ClearJournal(new Empty());
         }
         catch (RpcException exc)
         {
@@ -104,7 +103,7 @@ public class JournalController : Controller
     {
         try
         {
-            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+            using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
             DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
             (DateTime from, DateTime to) = JournalViewModel.GetPeriodRange(period);
             JournalReply reply = client.GetJournal(new JournalRequest { From = Timestamp.FromDateTime(from), To = Timestamp.FromDateTime(to), MaxCount = 50000 });

@@ -24,7 +24,7 @@ namespace MelbeTix.Controllers
             var model = new LicenseModel();
             try
             {
-                using var channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                using var channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                 var client = new DraroViaGRPCClient(channel);
                 ViewData["status_name"] = HomeController.GetStatus(client);
                 var license_info = AccountController.GetLicenseInfo(client, out var number);
@@ -68,7 +68,7 @@ namespace MelbeTix.Controllers
                             var number_license = Convert.ToInt32(item.Value[0]);
                             if (number_license > 0)
                             {
-                                using var channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                                using var channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                                 var client = new DraroViaGRPCClient(channel);
                                 await client.SetLicenseAsync(new LicenseID { Number = number_license });
                                 _logger.LogInformation("[SetLicense] Number: {0}", number_license);

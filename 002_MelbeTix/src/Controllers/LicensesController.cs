@@ -22,19 +22,18 @@ namespace MelbeTix.Controllers
             LicenseModel model = new LicenseModel();
             try
             {
-                using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                 DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
                 HomeController.FillStatusViewData(ViewData, client);
                 ViewData["license_info"] = AccountController.GetLicenseInfo(client, out int numberLicense);
-                VersionResponse version = client.GetVersionDraroVia(new Empty());
-                ViewData["version_info"] = version.Version;
+                ViewData["version_info"] = client.GetVersionDraroVia(new Empty()).Version;
                 LicenseInfo infoLicense = client.GetLicenseInfo(new Empty());
-                bool hasActive = (int)infoLicense.Result == (int)EnumExpirationDateResult.Done && !infoLicense.IsTrial && infoLicense.Number > 0 && infoLicense.WorkDays > 0;
+                bool hasActive = infoLicense.Result == EnumExpirationDateResult.Done && !infoLicense.IsTrial && infoLicense.Number > 0 && infoLicense.WorkDays > 0;
                 model.HasActiveLicense = hasActive;
                 ListLicenses list = await client.GetListLicensesAsync(new Empty());
                 foreach (var item in list.License)
                 {
-                    MelbeTix.Models.License license = new MelbeTix.Models.License
+                    License license = new License
                     {
                         Number = item.Number,
                         WorkDays = item.WorkDays,
@@ -49,7 +48,7 @@ namespace MelbeTix.Controllers
                 }
                 if (model.CurrentLicense == null && hasActive)
                 {
-                    model.CurrentLicense = new MelbeTix.Models.License
+                    model.CurrentLicense = new License
                     {
                         Number = infoLicense.Number,
                         WorkDays = infoLicense.WorkDays,
@@ -60,7 +59,7 @@ namespace MelbeTix.Controllers
                     };
                 }
             }
-            catch (RpcException exc)
+            catch (RpcException)
             {
                 _logger.LogError("[GetProfiles] Error RPC.");
             }
@@ -74,11 +73,11 @@ namespace MelbeTix.Controllers
             {
                 try
                 {
-                    using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGRPAddressClient());
+                    using GrpcChannel channel = GrpcChannel.ForAddress(HomeController.GetGrpcAddress());
                     DraroViaGRPCClient client = new DraroViaGRPCClient(channel);
                     // Смена лицензии запрещена, пока действует уже активированная!
                     LicenseInfo info = client.GetLicenseInfo(new Empty());
-                    if ((int)info.Result == (int)EnumExpirationDateResult.Done && !info.IsTrial && info.Number > 0 && info.WorkDays > 0)
+                    if (info.Result == EnumExpirationDateResult.Done && !info.IsTrial && info.Number > 0 && info.WorkDays > 0)
                     {
                         _logger.LogWarning("[SetLicense] License change blocked: active license {0}", info.Number);
                         return RedirectToAction("License");

@@ -22,7 +22,7 @@ namespace MelbeTix.Models
         /// <summary>
         /// Отримання списку ліцензій
         /// </summary>
-        public Dictionary<int, Models.License> Licenses { get { return m_license; } }
+        public Dictionary<int, License> Licenses { get { return m_license; } }
 
         /// <summary>
         /// Перевірка чи ліцензія для поточного часу активна
