@@ -162,7 +162,7 @@ public static class UrlExtensions
     /// </summary>
     public static bool ReplaceParameters(this Uri url, string value, ref Uri newUri)
     {
-        bool bdongle = false;
+        bool anyReplaced = false;
         newUri = new Uri(url.AbsoluteUri);
         // Query-strings directly
         NameValueCollection qscoll = HttpUtility.ParseQueryString(url.Query);
@@ -170,20 +170,20 @@ public static class UrlExtensions
         {
             // For a repeated key this holds all its values joined by commas. The masked result
             // replaces them with a single value.
-            string sUrl = qscoll.Get(i);//что в адресе
+            string paramValue = qscoll.Get(i);//что в адресе
 
-            if (sUrl!=null)
+            if (paramValue!=null)
             {
-                if (ReplaceTermInValue(sUrl, value, out string strResult,'*'))
+                if (ReplaceTermInValue(paramValue, value, out string strResult,'*'))
                 {
                     newUri = SetParameter(newUri, qscoll.GetKey(i), strResult);
-                    bdongle |= true;
+                    anyReplaced = true;
                 }
             }
         }
 
 
-        return bdongle;
+        return anyReplaced;
         }
 
 }

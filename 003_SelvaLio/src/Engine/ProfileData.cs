@@ -139,7 +139,6 @@ namespace SelvaLio.Engine
         public static Policy GetPolicy(string guidPolicy)
         {
             IntPtr ptr;
-            int count = 0;
             if (GetPolicy(guidPolicy, out ptr))
             {
                 if (ptr == IntPtr.Zero)
@@ -158,7 +157,6 @@ namespace SelvaLio.Engine
         public static Policy GetPolicyByUser(string usid)
         {
             IntPtr policies;
-            int count = 0;
             if (GetPolicyByUser(usid, out policies))
             {
                 if (policies == IntPtr.Zero)
