@@ -44,7 +44,7 @@ namespace SelvaLio.Engine.Entities
         public static SynchPolicy CreateFromReadXml(XmlReader reader)
         {
             SynchPolicy policy = new SynchPolicy();
-            (policy as IXmlSerializable).ReadXml(reader);
+            policy.ReadXml(reader);
             return policy;
         }
 

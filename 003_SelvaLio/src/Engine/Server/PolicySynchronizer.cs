@@ -35,7 +35,7 @@ namespace SelvaLio.Engine.Server
         /// <returns>List of synchronized policies</returns>
         private static IEnumerable<SynchPolicy> GetSynchPolicies()
         {
-            IDictionary<string, byte[]> syncpPolicies = LocalDB.Data.SynchronizedPolicies;
+            IDictionary<string, byte[]> synchronizedPolicies = LocalDB.Data.SynchronizedPolicies;
 
             List<SynchPolicy> synchPolicies = new List<SynchPolicy>();
 
@@ -47,9 +47,9 @@ namespace SelvaLio.Engine.Server
 
                 SynchPolicy synchPolicy = new SynchPolicy(policy);
 
-                if (syncpPolicies != null && syncpPolicies.ContainsKey(synchPolicy.Id))
+                if (synchronizedPolicies != null && synchronizedPolicies.ContainsKey(synchPolicy.Id))
                 {
-                    string oldHash = System.Convert.ToBase64String(syncpPolicies[synchPolicy.Id]);
+                    string oldHash = System.Convert.ToBase64String(synchronizedPolicies[synchPolicy.Id]);
                     string newHash = System.Convert.ToBase64String(synchPolicy.GetHash());
 
                     debugLogStr = ("Old: " + oldHash + ", New: " + newHash);
@@ -62,7 +62,7 @@ namespace SelvaLio.Engine.Server
                     else
                         debugLogStr += "\nNOT Changed.";
 
-                    syncpPolicies.Remove(synchPolicy.Id);
+                    synchronizedPolicies.Remove(synchPolicy.Id);
                 }
                 else
                 {
@@ -76,9 +76,9 @@ namespace SelvaLio.Engine.Server
                 ServiceDebugLog.Print(debugLogStr, EventLogEntryType.Information);
             }
 
-            if (syncpPolicies != null)
+            if (synchronizedPolicies != null)
             {
-                foreach (KeyValuePair<string, byte[]> hashPair in syncpPolicies)
+                foreach (KeyValuePair<string, byte[]> hashPair in synchronizedPolicies)
                 {
                     synchPolicies.Add(SynchPolicy.CreateDeletedPolicy(hashPair.Key));
                 }
